@@ -132,10 +132,10 @@ namespace nodes
                 }
                 vegs.Add(tempveg);
             }
-            // This pile is made but never added to vegs, so it is never drawn or updated.
             Vegetation tempveg2 = new Vegetation();
             tempveg2.currenttype = Vegetation.vegtype.pile;
             tempveg2.currentpos = new Vector2(width / 2, height / 2);
+            vegs.Add(tempveg2);
             paused = false;
             base.Initialize();
         }
@@ -252,10 +252,11 @@ namespace nodes
                         DebugBuilder.AppendLine(leaves[i].DebugText.ToString());
                     }
                     
-                    // Vegetation flagged by eating, gathering or building is cleared only on
-                    // simulation steps.
+                    // Each plant ages here, and vegetation flagged by eating, gathering or building
+                    // is cleared only on simulation steps.
                     for (int i = vegs.Count - 1; i >= 0; i--)
                     {
+                        vegs[i].updateveg();
                         if (vegs[i].remove)
                         {
                                         vegs.RemoveAt(i);

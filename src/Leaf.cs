@@ -258,6 +258,7 @@ namespace nodes
                     framecount = 0;
                     performaction();
                 }
+                checkcollision();
             }
         }
         
@@ -421,21 +422,18 @@ namespace nodes
         }
 
         /// <summary>
-        /// isintersecting ends up showing only the last bug in the list, because each iteration
-        /// overwrites it. Its own entry is excluded by comparing ids.
+        /// isintersecting is true when any other bug's sphere overlaps this one. Its own entry is
+        /// excluded by comparing ids.
         /// </summary>
         public void checkcollision()
         {
             bounds.Center =  new Vector3((float)(((float)width * scale) / (float)2) + PosX, (float)(((float)height * scale) /(float)2) + posy, 0f);               
+            isintersecting = false;
             foreach (Leaf p1 in Game1.leaves)
             {
                 if (bounds.Intersects(p1.bounds) & p1.leafid != leafid)
                 {
                     isintersecting = true;
-                }
-                else
-                {
-                    isintersecting = false;
                 }
 
             }

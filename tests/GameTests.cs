@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,7 +38,7 @@ namespace nodes.Tests
                 game.Run();
             }
             Assert.Equal(mainform.leafcount, Game1.leaves.Count);
-            Assert.Equal(mainform.vegcount, Game1.vegs.Count);
+            Assert.Equal(mainform.vegcount + 1, Game1.vegs.Count);
             Assert.StartsWith("Gametime:", readout.Text);
             Assert.Contains("Leaf Count:" + mainform.leafcount, readout.Text);
             form.Close();
@@ -66,7 +68,7 @@ namespace nodes.Tests
             }
             Assert.Equal(7, bugsAtStart);
             Assert.Equal(3, Game1.leaves.Count);
-            Assert.Equal(5, Game1.vegs.Count);
+            Assert.Equal(5 + 1, Game1.vegs.Count);
             Assert.False(Game1.reset);
             form.Close();
         }
@@ -92,6 +94,73 @@ namespace nodes.Tests
             Assert.Equal(atPause, whilePaused);
             Assert.NotEqual(atPause, afterPause);
             form.Close();
+        }
+        [Fact]
+        public void FlaggedBugsAreRemovedAndTheOldestGoesAbove200()
+        {
+            List<Leaf> crowd = Enumerable.Range(0, 202).Select(n => new Leaf()).ToList();
+            crowd[100].remove = true;
+            using (RunningGame game = new RunningGame(n =>
+            {
+                if (n == 1) Game1.leaves = new List<Leaf>(crowd);
+                return n < 2;
+            }))
+            {
+                game.Run();
+            }
+            Assert.Equal(200, Game1.leaves.Count);
+            Assert.DoesNotContain(crowd[100], Game1.leaves);
+            Assert.DoesNotContain(crowd[0], Game1.leaves);
+            Assert.Same(crowd[1], Game1.leaves[0]);
+        }
+
+        [Fact]
+        public void PlantsRefillGrowAndShowTheirPicture()
+        {
+            Vegetation pile = null;
+            int afterLoss = 0;
+            using (RunningGame game = new RunningGame(n =>
+            {
+                if (n == 1)
+                {
+                    pile = Game1.vegs.Single(v => v.currenttype == Vegetation.vegtype.pile);
+                    Game1.vegs.RemoveRange(0, 3);
+                    afterLoss = Game1.vegs.Count;
+                }
+                return n < 6;
+            }))
+            {
+                game.Run();
+                Assert.Equal(new Vector2(Game1.width / 2, Game1.height / 2), pile.currentpos);
+                Assert.Equal(mainform.vegcount - 2, afterLoss);
+                Assert.Equal(mainform.vegcount, Game1.vegs.Count);
+                Assert.Contains(pile, Game1.vegs);
+
+                SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+                Func<Vegetation.vegtype, float, Vegetation.vegstate?, Texture2D> picture = (type, age, state) =>
+                {
+                    Vegetation plant = new Vegetation { currenttype = type, age = age };
+                    plant.updateveg();
+                    if (state.HasValue) plant.currentstate = state.Value;
+                    plant.drawveg(batch);
+                    return plant.currenttexture;
+                };
+                Assert.Same(Game1.CropTexture1, picture(Vegetation.vegtype.crop, 0.5f, null));
+                Assert.Same(Game1.CropTexture2, picture(Vegetation.vegtype.crop, 1.5f, null));
+                Assert.Same(Game1.CropTexture3, picture(Vegetation.vegtype.crop, 2.5f, null));
+                Assert.Same(Game1.CropTexture4, picture(Vegetation.vegtype.crop, 5.5f, null));
+                Assert.Same(Game1.VegPileTexture1, picture(Vegetation.vegtype.pile, 8f, null));
+                Assert.Same(Game1.FoodTexture, picture(Vegetation.vegtype.food, 0f, null));
+                Assert.Contains(picture(Vegetation.vegtype.weed, 0f, null), new[] { Game1.VegTexture1, Game1.VegTexture2, Game1.VegTexture3 });
+                Assert.Same(Game1.VegDeadTexture, picture(Vegetation.vegtype.food, 0f, Vegetation.vegstate.dead));
+            }
+
+            Vegetation ripe = new Vegetation { currenttype = Vegetation.vegtype.crop, age = 5f };
+            ripe.updateveg();
+            Assert.Equal(Vegetation.vegstate.mature, ripe.currentstate);
+            Vegetation heap = new Vegetation { currenttype = Vegetation.vegtype.pile, age = 5f };
+            heap.updateveg();
+            Assert.Equal(Vegetation.vegstate.growing, heap.currentstate);
         }
     }
 }
