@@ -15,9 +15,8 @@ namespace nodes.Tests
             Game1.healthdecay = 0;
         }
 
-        static object Field(object owner, string name) { return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner); }
         static void SetField(object owner, string name, object value) { owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value); }
-        static float Health(Leaf bug) { return (float)Field(bug, "health"); }
+        static float Health(Leaf bug) { return (float)typeof(Leaf).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bug); }
 
         static Leaf Bug(Leaf.LeafJob job, float health, float x, float y)
         {
