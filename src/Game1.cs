@@ -148,7 +148,12 @@ namespace nodes
         /// </summary>
         protected override void LoadContent()
         {
-            // Create a new SpriteBatch, which can be used to draw textures
+            // Create a new SpriteBatch, which can be used to draw textures, after releasing the one
+            // an earlier start made
+            if (spriteBatch != null)
+            {
+                spriteBatch.Dispose();
+            }
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
             //load fonts
@@ -234,7 +239,7 @@ namespace nodes
                 if (framecounter > 5 && leaves.Count > 0)
                 {
                     DebugBuilder.Clear();
-                    DebugBuilder.AppendLine("Gametime:" + gameTime.TotalGameTime.Seconds + " Leaf Count:" + leaves.Count());
+                    DebugBuilder.AppendLine("Gametime:" + (int)gameTime.TotalGameTime.TotalSeconds + " Leaf Count:" + leaves.Count());
                     Random rnd = new Random();
                     // The loop runs in reverse so that bugs added by breeding during it are not
                     // visited in this pass.

@@ -249,11 +249,12 @@ namespace nodes
                     findatarget();
                 }
 
-                if (!attarget)
+                // With nothing found the bug waits where it is and searches again next update.
+                if (hastarget && !attarget)
                 {
                     updatePosition();
                 }
-                else
+                else if (attarget)
                 {
                     framecount = 0;
                     performaction();
@@ -366,8 +367,8 @@ namespace nodes
         }
 
         /// <summary>
-        /// Every search keeps the nearest match under 1000 distance. If nothing qualifies,
-        /// currenttarget and the target references keep their earlier values.
+        /// Every search keeps the nearest match under 1000 distance and sets hastarget. If nothing
+        /// qualifies, hastarget stays false and the target references keep their earlier values.
         /// </summary>
         public void findatarget()
         {
@@ -411,6 +412,7 @@ namespace nodes
                         // With no target type, the target is the bug's own position. The line to
                         // it then has one point, so the bug counts as arrived straight away.
                         currenttarget = posV;
+                        hastarget = true;
                         break;
                     }
                 default:
@@ -478,8 +480,8 @@ namespace nodes
 
         /// <summary>
         /// Each state waits a set number of ticks, counted in goal, before acting. Only Eat, breed,
-        /// build and gather reset their targets when they finish. Attack keeps hitting the same
-        /// target until it has no health left.
+        /// build, gather and sleep reset their targets when they finish. Attack keeps hitting the
+        /// same target until it has no health left.
         /// </summary>
         public void performaction()
         {
@@ -498,15 +500,15 @@ namespace nodes
                         {
                             // The entry is found again by vegid, because the stored reference may
                             // already have been removed by another bug. If it is gone, the bug is
-                            // still fully healed.
+                            // not healed.
                             Vegetation vegtoremove = Game1.vegs.Find(x => x.vegid == currenttargetveg.vegid);
                             currenttargettext = currenttargettext + "food";
                             if (vegtoremove != null)
                             {
                                 Game1.vegs.Remove(vegtoremove);
+                                health = 100;
                             }
                         }
-                        health = 100;
                         resettargets();
                         break;
                     }
@@ -606,8 +608,12 @@ namespace nodes
                 case leafstate.sleep:
                     {
                         // Sleeping gains 1 health per tick at the target. choosestate leaves sleep
-                        // once health reaches 40.
+                        // once health reaches 40, so the targets are cleared for the next job.
                         health += 1;
+                        if (health >= 40)
+                        {
+                            resettargets();
+                        }
                         break;
                     }
             }
@@ -622,6 +628,8 @@ namespace nodes
             currenttargettype = targettype.none;
             hastarget = false;
             attarget = false;
+            line.Clear();
+            framecount = 0;
         }
 
         /// <summary>
@@ -644,6 +652,7 @@ namespace nodes
                 {
                     currenttargetleaf = temp;
                     currenttarget = temp.posV;
+                    hastarget = true;
                     tempval = dist;
                     currenttargettext = "Target Dist:" + tempval;
                 }
@@ -661,6 +670,7 @@ namespace nodes
                 {
                     currenttargetleaf = temp;
                     currenttarget = temp.posV;
+                    hastarget = true;
                     tempval = dist;
                     currenttargettext = "TarDist:" + tempval;
                 }
@@ -680,6 +690,7 @@ namespace nodes
                 {
                     currenttargetveg = temp;
                     currenttarget = temp.currentpos;
+                    hastarget = true;
                     tempval = dist;
                     currenttargettext = "Dist:" + tempval;
                 }

@@ -191,7 +191,7 @@ namespace nodes
         public static SpriteEffects randomSpriteEffect()
         {
             SpriteEffects spe= SpriteEffects.None;
-            int rn = utilz.randomNumber(3);
+            int rn = utilz.randomNumber(4);
             if (rn == 1)
             {
                 spe = SpriteEffects.FlipHorizontally;

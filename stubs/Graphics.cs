@@ -61,6 +61,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void Begin() { }
         public void End() { }
+        public void Dispose() { }
 
         public void Draw(Texture2D texture, Vector2 position, Color color)
         {

@@ -87,6 +87,21 @@ namespace nodes.Tests
         }
 
         [Fact]
+        public void HungryBugIsHealedOnlyByFoodItEats()
+        {
+            Plant(Vegetation.vegtype.crop, 150, 100);
+            Leaf bug = Bug(Leaf.LeafJob.gatherer, 10, 100, 100);
+            for (int n = 0; n < 200; n++) bug.updateleaf();
+            Assert.Equal(new Vector2(100, 100), bug.posV);
+
+            Vegetation food = Plant(Vegetation.vegtype.food, 300, 100);
+            for (int n = 0; n < 10; n++) bug.updateleaf();
+            Game1.vegs.Remove(food);
+            for (int n = 0; n < 200; n++) bug.updateleaf();
+            Assert.Equal(10f, Health(bug));
+        }
+
+        [Fact]
         public void SleepingBugGainsHealthWhereItLies()
         {
             Leaf bug = Bug(Leaf.LeafJob.hunter, 30, 200, 200);
@@ -118,8 +133,9 @@ namespace nodes.Tests
             Leaf farbody = Bug(Leaf.LeafJob.hunter, 0, 700, 500);
             body.updateleaf();
             farbody.updateleaf();
-            Leaf builder = Bug(Leaf.LeafJob.builder, 100, 100, 100);
+            Leaf builder = Bug(Leaf.LeafJob.builder, 38, 100, 100);
             UpdateUntil(builder, () => Game1.vegs.Count > 0);
+            Assert.True(Vector2.Distance(builder.posV, body.posV) < 20, "built from " + builder.posV);
             Vegetation crop = Game1.vegs.Single();
             Assert.Equal(Vegetation.vegtype.crop, crop.currenttype);
             Assert.Equal(body.posV, crop.currentpos);
@@ -149,6 +165,32 @@ namespace nodes.Tests
             prey.updateleaf();
             Assert.Equal(Leaf.leafstate.dead, prey.currentstate);
             Assert.Equal(30f, Health(other));
+        }
+
+        [Fact]
+        public void HunterAttacksTheBreederItWalkedTo()
+        {
+            Leaf passer = Bug(Leaf.LeafJob.breeder, 30, 700, 500);
+            Leaf prey = Bug(Leaf.LeafJob.breeder, 30, 400, 100);
+            Leaf hunter = Bug(Leaf.LeafJob.hunter, 100, 100, 100);
+            SetField(hunter, "attackstrength", 4f);
+            hunter.updateleaf();
+            UpdateUntil(hunter, () => { passer.posV = hunter.posV; return Health(prey) + Health(passer) < 60; });
+            Assert.Equal(30f, Health(passer));
+        }
+
+        [Fact]
+        public void ResetWhileWalkingTakesTheNewTargetsPath()
+        {
+            Leaf prey = Bug(Leaf.LeafJob.breeder, 30, 400, 100);
+            Leaf hunter = Bug(Leaf.LeafJob.hunter, 100, 100, 100);
+            SetField(hunter, "attackstrength", 4f);
+            for (int n = 0; n < 20; n++) hunter.updateleaf();
+            Leaf nearer = Bug(Leaf.LeafJob.breeder, 30, hunter.PosX, 250);
+            hunter.resettargets();
+            UpdateUntil(hunter, () => Health(nearer) < 30);
+            Assert.True(Vector2.Distance(hunter.posV, nearer.posV) < 20, "attacked from " + hunter.posV);
+            Assert.Equal(30f, Health(prey));
         }
 
         [Fact]
