@@ -29,8 +29,7 @@ namespace nodes
         public static int randomNumber(int len)
         {
             System.Random ran = new System.Random(int.Parse(System.Guid.NewGuid().ToString().Substring(0, 8), System.Globalization.NumberStyles.HexNumber));
-            int n= ran.Next(0, len);
-            return n;
+            return ran.Next(0, len);
         }
         /// <summary>
         /// One of four axis-aligned unit steps. Screen y grows downward, so (0,-1) moves up.
@@ -49,14 +48,14 @@ namespace nodes
         /// Produces one capital from the second set followed by len letters from the first, so the
         /// length is len+1.
         /// </summary>
-        public static string randomNameFromGuid9(int len)
+        public static string randomName(int len)
         {
-            string vowlchars="abcdefghijklmnoprstuvwy";
+            string lowercasechars="abcdefghijklmnoprstuvwy";
             string conschars="BCDFGHJKLMNPRSTVWY";
             string newname=conschars.Substring(utilz.randomNumber(conschars.Length),1);
             for(int i=0;i<len;i++)
             {
-                newname+=vowlchars.Substring(utilz.randomNumber(vowlchars.Length), 1);
+                newname+=lowercasechars.Substring(utilz.randomNumber(lowercasechars.Length), 1);
             }
             return newname;
         }
@@ -109,10 +108,8 @@ namespace nodes
         }
         public static double randomDouble()
         {
-            double ran_num;
             System.Random ran = new Random(Int32.Parse(System.Guid.NewGuid().ToString().Substring(0, 8), System.Globalization.NumberStyles.HexNumber));
-            ran_num = ran.NextDouble(); 
-            return ran_num;
+            return ran.NextDouble();
         }
         /// <summary>
         /// n is a whole value 0 to 8 divided by plus or minus precision. Precision 10 gives -0.8 to
@@ -121,14 +118,14 @@ namespace nodes
         public static float randomFloat(int precision)
         {
             System.Random ran = new System.Random(int.Parse(System.Guid.NewGuid().ToString().Substring(0, 8), System.Globalization.NumberStyles.HexNumber));
-            float n = (float)ran.Next(0, 9);
-            if (utilz.randomboolean() == true)
+            float n = ran.Next(0, 9);
+            if (utilz.randomboolean())
             {
-                n = n / (float)precision;
+                n = n / precision;
             }
             else
             {
-                n = n / (float)-precision;
+                n = n / -precision;
             }
             return n;
         }
@@ -137,16 +134,13 @@ namespace nodes
         /// </summary>
         public static int difftwovalue(int a, int b)
         {
-            int an = Math.Abs(a);
-            int bn = Math.Abs(b);
-            return Math.Abs(an - bn);
+            return Math.Abs(Math.Abs(a) - Math.Abs(b));
         }
         // get random point within the rectangle space
         //requires window dimmentions
         public static Vector2 randomPoint(int width, int height)
         {
-            Vector2 p = new Vector2((float)utilz.randomNumber(width), (float)utilz.randomNumber(height));
-            return p;
+            return new Vector2(utilz.randomNumber(width), utilz.randomNumber(height));
         }
         /// <summary>
         /// Averages two draws from [start, end), which clusters results toward the middle. Integer
@@ -158,8 +152,8 @@ namespace nodes
             Random ran1 = new Random(int.Parse(System.Guid.NewGuid().ToString().Substring(0, 8), System.Globalization.NumberStyles.HexNumber));
 
             int first = ran1.Next(start, end);
-            int secon = ran1.Next(start, end);
-            return (first + secon) / 2;
+            int second = ran1.Next(start, end);
+            return (first + second) / 2;
         }
         /// <summary>
         /// Compares absolute coordinates with a strict limit, so a delta equal to closeness counts
@@ -167,13 +161,9 @@ namespace nodes
         /// </summary>
         public static bool aretwovectorsclose(Vector2 one, Vector2 two, int closeness)
         {
-            bool ret;
-            float xdelta = 0;
-            float ydelta = 0;
-                xdelta = Math.Abs(one.X) - Math.Abs(two.X);
-                ydelta = Math.Abs(one.Y) - Math.Abs(two.Y);
-                ret = (Math.Abs(xdelta) < closeness && Math.Abs(ydelta) < closeness) ? true : false;
-            return ret;
+            float xdelta = Math.Abs(one.X) - Math.Abs(two.X);
+            float ydelta = Math.Abs(one.Y) - Math.Abs(two.Y);
+            return Math.Abs(xdelta) < closeness && Math.Abs(ydelta) < closeness;
         }
         /// <summary>
         /// Euclidean distance rounded to the nearest whole unit.
@@ -218,11 +208,7 @@ namespace nodes
         /// </summary>
         public int distance(Point a, Point b)
         {
-            int ax = a.X;
-            int bx = b.X;
-            int ay = a.Y;
-            int by = b.Y;
-            return (((ax - bx) *(ax - bx)) + ((ay - by) *(ay - by)));
+            return ((a.X - b.X) * (a.X - b.X)) + ((a.Y - b.Y) * (a.Y - b.Y));
         }
         /// <summary>
         /// Traces the grid cells from (x0,y0) to (x1,y1) with integer error stepping, both
@@ -248,7 +234,7 @@ namespace nodes
         }
         public static Vector2 PointToVector(Point pointin)
         {
-            return new Vector2((float)pointin.X, (float)pointin.Y);
+            return new Vector2(pointin.X, pointin.Y);
         }
         public static Point VectorToPoint(Vector2 vectorin)
         {
@@ -283,8 +269,7 @@ namespace nodes
         public static int intfromguid(Guid inguid, int position)
         {
             string pindex = inguid.ToString().Substring(position, 1);
-            int n = (int)MathHelper.Clamp((float)int.Parse(pindex, NumberStyles.HexNumber), 0f, 16f);
-            return n;
+            return (int)MathHelper.Clamp(int.Parse(pindex, NumberStyles.HexNumber), 0f, 16f);
         }
     }
 }
