@@ -122,8 +122,8 @@ namespace nodes
             // The centre is offset by half the scaled sprite size, so the sphere sits over the
             // middle of the drawn sprite rather than its top-left corner. The radius uses the
             // unscaled width, so with width 60 it is always 30 whatever the scale.
-            Vector3 temp = new Vector3((float)(((float)width * scale) / (float)2) + PosX, (float)(((float)height * scale) / (float)2) + posy, 0f);
-            bounds = new BoundingSphere(temp, (float)(width/2));
+            Vector3 temp = new Vector3(width * scale / 2 + PosX, height * scale / 2 + posy, 0f);
+            bounds = new BoundingSphere(temp, width / 2);
             line = new List<Point>();
         }
 
@@ -139,9 +139,7 @@ namespace nodes
             // A sheet of 60-pixel frames with indices 0 to 9. When paused, dead or asleep, the
             // index is held at 0 so the bug shows a still pose.
             int maxanimframes = 9;
-            // Non-short-circuit | is used here. All three operands are plain field reads, so
-            // evaluating every one changes nothing.
-            if (Game1.paused | currentstate == leafstate.dead | currentstate == leafstate.sleep)
+            if (Game1.paused || currentstate == leafstate.dead || currentstate == leafstate.sleep)
             {
                 maxanimframes = 0;
                 animframe = 0;
@@ -163,11 +161,11 @@ namespace nodes
             }
             if (currentstate != leafstate.dead)
             {
-                insb.Draw(leaftextureanim, new Vector2((int)PosX, (int)posy), animframerect, Color.White * (float).9, rot, new Vector2(0, 0), scale, SpriteEffects.None, 0.0f);
+                insb.Draw(leaftextureanim, new Vector2((int)PosX, (int)posy), animframerect, Color.White * .9f, rot, new Vector2(0, 0), scale, SpriteEffects.None, 0.0f);
             }
             else
             {
-                insb.Draw(Game1.DeadBugTexture, new Vector2((int)PosX, (int)posy), animframerect, Color.White * (float).9, rot, new Vector2(0, 0), scale, SpriteEffects.None, 0.0f);
+                insb.Draw(Game1.DeadBugTexture, new Vector2((int)PosX, (int)posy), animframerect, Color.White * .9f, rot, new Vector2(0, 0), scale, SpriteEffects.None, 0.0f);
             }
 
                 Color textColor = new Color();
@@ -192,11 +190,10 @@ namespace nodes
                 }
 
                 Vector2 drawpos = new Vector2((int)PosX, (int)posy) + new Vector2(45, 45);
-                // Drawn first and offset by zero, this black copy sits under the coloured name.
+                // Drawn first, this black copy sits under the coloured name.
                 // Color.Black*6 scales every channel, so alpha saturates at fully opaque.
-                Vector2 drawpos2 = drawpos + new Vector2(0, 0);
-                insb.DrawString(Game1.spriteFont2, leafname, drawpos2, Color.Black*6);
-                insb.DrawString(Game1.spriteFont, leafname, drawpos, textColor*(float).9);
+                insb.DrawString(Game1.spriteFont2, leafname, drawpos, Color.Black*6);
+                insb.DrawString(Game1.spriteFont, leafname, drawpos, textColor*.9f);
             
         }
         
@@ -429,11 +426,11 @@ namespace nodes
         /// </summary>
         public void checkcollision()
         {
-            bounds.Center =  new Vector3((float)(((float)width * scale) / (float)2) + PosX, (float)(((float)height * scale) /(float)2) + posy, 0f);               
+            bounds.Center = new Vector3(width * scale / 2 + PosX, height * scale / 2 + posy, 0f);
             isintersecting = false;
             foreach (Leaf p1 in Game1.leaves)
             {
-                if (bounds.Intersects(p1.bounds) & p1.leafid != leafid)
+                if (bounds.Intersects(p1.bounds) && p1.leafid != leafid)
                 {
                     isintersecting = true;
                 }
@@ -451,8 +448,7 @@ namespace nodes
                 line =findline(Game1.grid, (int)PosX, (int)posy, (int)currenttarget.X, (int)currenttarget.Y);
             }
             else{
-            int val1 = line.Count;
-            if (val1 > 8 && framecount < val1)
+            if (line.Count > 8 && framecount < line.Count)
             {
                 //move to point in line
                 Point temp = line[framecount];
@@ -643,36 +639,36 @@ namespace nodes
 
         public void getCloseLeaf(LeafJob leafjob )
         {
-            int tempval = 1000;
+            int nearest = 1000;
 
             foreach(Leaf temp in Game1.leaves)
             {
                 int dist = utilz.distancebetweenvectors(temp.posV, posV);
-                if (dist < tempval & temp.leafid != leafid & temp.currentjob == leafjob & temp.currentstate != leafstate.dead)
+                if (dist < nearest && temp.leafid != leafid && temp.currentjob == leafjob && temp.currentstate != leafstate.dead)
                 {
                     currenttargetleaf = temp;
                     currenttarget = temp.posV;
                     hastarget = true;
-                    tempval = dist;
-                    currenttargettext = "Target Dist:" + tempval;
+                    nearest = dist;
+                    currenttargettext = "Target Dist:" + nearest;
                 }
             }
         }
 
         public void getCloseLeaf(leafstate leafstate)
         {
-            int tempval = 1000;
+            int nearest = 1000;
 
             foreach (Leaf temp in Game1.leaves)
             {
                 int dist = utilz.distancebetweenvectors(temp.posV, posV);
-                if (dist < tempval & temp.leafid != leafid & temp.currentstate == leafstate)
+                if (dist < nearest && temp.leafid != leafid && temp.currentstate == leafstate)
                 {
                     currenttargetleaf = temp;
                     currenttarget = temp.posV;
                     hastarget = true;
-                    tempval = dist;
-                    currenttargettext = "TarDist:" + tempval;
+                    nearest = dist;
+                    currenttargettext = "TarDist:" + nearest;
                 }
             }
         }
@@ -681,38 +677,38 @@ namespace nodes
         {
             // Only vegetation of the requested type is considered, so a food search never picks a
             // crop.
-            IEnumerable<Vegetation> fr = Game1.vegs.Where(x => x.currenttype == vegtype);
-            int tempval = 1000;
-            foreach (Vegetation temp in fr)
+            IEnumerable<Vegetation> candidates = Game1.vegs.Where(x => x.currenttype == vegtype);
+            int nearest = 1000;
+            foreach (Vegetation temp in candidates)
             {
                 int dist = utilz.distancebetweenvectors(temp.currentpos, posV);
-                if (dist < tempval)
+                if (dist < nearest)
                 {
                     currenttargetveg = temp;
                     currenttarget = temp.currentpos;
                     hastarget = true;
-                    tempval = dist;
-                    currenttargettext = "Dist:" + tempval;
+                    nearest = dist;
+                    currenttargettext = "Dist:" + nearest;
                 }
             }
         }
         
         public Guid getCloseVeg(Vegetation.vegtype vegtype)
         {
-            IEnumerable<Vegetation> fr = Game1.vegs.Where(x => x.currenttype == vegtype);
+            IEnumerable<Vegetation> candidates = Game1.vegs.Where(x => x.currenttype == vegtype);
             // If nothing is found, the id of a freshly made Vegetation is returned, not one that
             // is in vegs.
             Vegetation thevegtoreturn = new Vegetation();
-            int tempval = 1000;
+            int nearest = 1000;
             
-            foreach (Vegetation temp in fr)
+            foreach (Vegetation temp in candidates)
             {
                 int dist = utilz.distancebetweenvectors(temp.currentpos, posV);
-                if (dist < tempval)
+                if (dist < nearest)
                 {
                     thevegtoreturn = temp;
-                    tempval = dist;
-                    currenttargettext = "TarDist:" + tempval;
+                    nearest = dist;
+                    currenttargettext = "TarDist:" + nearest;
                 }
             }
             return thevegtoreturn.vegid;
