@@ -132,10 +132,10 @@ namespace nodes
                 }
                 vegs.Add(tempveg);
             }
-            Vegetation tempveg2 = new Vegetation();
-            tempveg2.currenttype = Vegetation.vegtype.pile;
-            tempveg2.currentpos = new Vector2(width / 2, height / 2);
-            vegs.Add(tempveg2);
+            Vegetation pile = new Vegetation();
+            pile.currenttype = Vegetation.vegtype.pile;
+            pile.currentpos = new Vector2(width / 2, height / 2);
+            vegs.Add(pile);
             paused = false;
             base.Initialize();
         }
@@ -285,13 +285,10 @@ namespace nodes
         /// The points are stored as (y, x), with y first.
         /// </summary>
         public List<Point> buildgrid(){
-            int HEIGHT = height;
-            int WIDTH = width;
-            
-            var grid = new List<Point>(HEIGHT * WIDTH);
-            for (int y = 0; y < HEIGHT; y++)
+            var grid = new List<Point>(height * width);
+            for (int y = 0; y < height; y++)
             {
-                for (int x = 0; x < WIDTH; x++)
+                for (int x = 0; x < width; x++)
                 {
                     grid.Add(new Point(y, x));
                 }
@@ -316,7 +313,6 @@ namespace nodes
                 vtemp.drawveg(spriteBatch);    
             }
             
-            var texturelenth = bug_b.Width;
             foreach (Leaf temp in leaves)
             {   
                 // Each job has its own sprite sheet. Dead bugs use the dead texture whatever their

@@ -46,21 +46,20 @@ namespace nodes
             currenttexture = Game1.bgquad;
             sourceR = new Rectangle(0, 0, currenttexture.Width, currenttexture.Height);
 
-            double n = 0.0;
              // Integer division of the milliseconds part of the time (0 to 999) gives whole steps
              // from 0 to 9, so the sine jumps in ten steps and restarts every second. For example,
              // 1250 ms total gives 250, which becomes 2.
-             n = gt.TotalGameTime.Milliseconds / 100;
+            double n = gt.TotalGameTime.Milliseconds / 100;
 
-            float nn = (float)Math.Sin(n);
+            float shimmer = (float)Math.Sin(n);
 
 
 
             for (int x = 0; x < plots.Count; x++)
             {
-                // The offset of nn/100 and rotation of nn/10000 stay below a pixel and a degree,
+                // The offset of shimmer/100 and rotation of shimmer/10000 stay below a pixel and a degree,
                 // so plots barely shimmer. Each plot keeps its own scale factor throughout.
-                insb.Draw(currenttexture, new Vector2(plots[x].X+(nn/100f), plots[x].Y+(nn/100f)), sourceR, Color.White*0.4f, nn/10000f, new Vector2(), plotrandoms[x]*2f, SpriteEffects.None, 0);
+                insb.Draw(currenttexture, new Vector2(plots[x].X+(shimmer/100f), plots[x].Y+(shimmer/100f)), sourceR, Color.White*0.4f, shimmer/10000f, new Vector2(), plotrandoms[x]*2f, SpriteEffects.None, 0);
             }
 
         }
@@ -87,7 +86,6 @@ namespace nodes
 
         public Vegetation()
         {
-            vegid = new Guid();
             vegid = Guid.NewGuid();
 
             height = Game1.height;
@@ -180,8 +178,7 @@ namespace nodes
             // one, so several may be added in a single frame.
             if (Game1.vegs.Where(x => x.currentstate != vegstate.dead).Count() < Game1.vegcount)
             {
-                Vegetation _veg = new Vegetation();
-                Game1.vegs.Add(_veg);
+                Game1.vegs.Add(new Vegetation());
             }
 
         }
