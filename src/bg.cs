@@ -57,8 +57,8 @@ namespace nodes
 
             for (int x = 0; x < plots.Count; x++)
             {
-                // The offset of shimmer/100 and rotation of shimmer/10000 stay below a pixel and a degree,
-                // so plots barely shimmer. Each plot keeps its own scale factor throughout.
+                // The offset of shimmer/100 and rotation of shimmer/10000 stay below a pixel and a
+                // degree, so plots barely shimmer. Each plot keeps its own scale factor throughout.
                 insb.Draw(currenttexture, new Vector2(plots[x].X+(shimmer/100f), plots[x].Y+(shimmer/100f)), sourceR, Color.White*0.4f, shimmer/10000f, new Vector2(), plotrandoms[x]*2f, SpriteEffects.None, 0);
             }
 
